@@ -413,11 +413,11 @@ namespace VallaTec
             {
                 // Each launcher gets its own explosion named after the weapon. Radius, damage and
                 // force are set on this copy, so the grenadier and AT blasts keep separate values.
-                ModExplosion ex = Mod.CreateExplosion(displayName + " Взрыв", "ExplosionBombCannon");
-                if (ex != null)
+                ModExplosion explosion = Mod.CreateExplosion(displayName + " Взрыв", "ExplosionBombCannon");
+                if (explosion != null)
                 {
-                    ex.Radius = radius; ex.Damage = blastDamage; ex.Force = force;
-                    w.Ranged.Projectile.Explosion = ex;
+                    explosion.Radius = radius; explosion.Damage = blastDamage; explosion.Force = force;
+                    w.Ranged.Projectile.Explosion = explosion;
                 }
             }
             catch (Exception ex) { Debug.LogWarning("[Military Forces] Explosion setup failed for " + displayName + ": " + ex.Message); }
