@@ -153,11 +153,10 @@ namespace VallaTec
         public static string FindSpecialClothing(string slot, params string[] preferred)
         {
             List<string> candidates = GetClothingInternalNames();
-            HashSet<string> used = null;
             // The "special_" prefix gives these picks their own used sets, so they never block or
             // get blocked by FindClothing picks for the same slot.
             string key = "special_" + slot;
-            if (!usedClothingBySlot.TryGetValue(key, out used)) {
+            if (!usedClothingBySlot.TryGetValue(key, out HashSet<string> used)) {
                 used = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
                 usedClothingBySlot[key] = used;
             }
