@@ -324,8 +324,8 @@ namespace VallaTec
                     return IsOneOf(rawName, "PROP_FLAKTJACKET001", "PROP_BULLETPROOFVEST001", "PROP_BULLETPROOFVEST002", "PROP_BULLETPROOFVEST003", "PROP_BULLETPROOFVEST004", "PROP_BULLETPROOFVEST005");
                 case "pants":
                     return IsOneOf(rawName, "PROP_PANTS001", "PROP_PANTS001_1", "PROP_PANTS002", "PROP_PANTS003", "PROP_PANTS004");
-// "boots" accepts only these internal names.
-case "boots":
+                // "boots" accepts only these internal names.
+                case "boots":
                     return IsOneOf(rawName, "PROP_WW_AMERICANBOOTS001", "PROP_WW_BRITISHBOOTS001", "PROP_WW_GERMANBOOTS001", "PROP_WW_RUSSIANBOOTS001", "PROP_BOOTS001", "PROP_BOOTS002");
                 case "belt":
                     return IsOneOf(rawName, "PROP_WW_AMMOBELT001", "PROP_WW_GRENADEBELT001");
