@@ -4,7 +4,7 @@ using VallaTec.TABSSimp;
 
 namespace VallaTec
 {
-    public class Main : VallaTec.TABSSimp.Mod
+    public class Main : Mod
     {
         private static ModFaction faction;
 
